@@ -113,9 +113,9 @@ public class HudScript : MonoBehaviour {
     {
         
         HealthController pC = GameObject.FindGameObjectWithTag(Constants.TANK3D_TAG_PLAYER).GetComponent<HealthController>();
-        // A player at zero health is not healed. Healing applies only when health is below total,
+        // A player at or below zero health is not healed. Healing applies only when health is below total,
         // and val is added whole, so health can end above TotalHealth.
-        if (pC.health != 0 && pC.health < pC.TotalHealth)
+        if (pC.health > 0 && pC.health < pC.TotalHealth)
         {
             pC.health += val;
         }
@@ -503,7 +503,7 @@ public class HudScript : MonoBehaviour {
         fireButtons.SetActive(false);
     }
     
-	GameObject fireButtons;
+	public GameObject fireButtons;
 
 
     void OnLevelUpContinuePressed()

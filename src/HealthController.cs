@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class HealthController : MonoBehaviour
+{
+	public float health = 100;
+	public float TotalHealth = 100;
+}

@@ -1,4 +1,3 @@
-
 public class Constants
 {
 	public static int Selected_Level = 1;

@@ -300,7 +300,7 @@ public class HudScript : MonoBehaviour {
 
     public void gameOver()
     {
-	
+		if (levelOver) return;
 			playerLoose.Play ();		
 		BGMusic.Stop ();
 		StartCoroutine(showGameoverAfterDelay());
@@ -430,7 +430,7 @@ public class HudScript : MonoBehaviour {
            collectedCash += Bonus.GetComponent<Bonus>().value;
         }
 
-        collectedCash = spawnManager.def.CashReward;
+        collectedCash += spawnManager.def.CashReward;
         
         PreferenceManager.setPlayerCash(cash + collectedCash);
 

@@ -140,12 +140,14 @@ public class HudTests
 	public void LevelCompleteCreditsTheRewardAndShowsThePanelAfterTheDelay(string escape, string delay)
 	{
 		PreferenceManager.setPlayerCash(100);
-		Run("HUD onCashPicked 30", "HUD lvlComplete " + escape, "wait " + delay);
+		Run("HUD onMissionContinuePressed", "HUD onCashPicked 30", "HUD lvlComplete " + escape, "wait " + delay);
 		Assert.True(hud.playerWin.isPlaying);
 		Assert.Equal(2, PlayerPrefs.GetInt("LevelUnlocked", 1));
-		See("end off", "stored cash 350 xp 25 level 1", ": Mission1:Success");
+		See("end off", "stored cash 430 xp 33 level 1", ": Mission1:Success");
 		Run("wait 0.2");
 		See("end on", "levelup 1", "scale 1 ");
+		Run("wait 62");
+		See("gameover False");
 	}
 
 	[Fact]

@@ -127,7 +127,7 @@ public class HudScript : MonoBehaviour {
         TimeToComplete_Timer += val;
         // The rate is recomputed from the seconds left, so the current bar fraction drains at the
         // new pace. With 30 s left and 10 added, it now loses 1/40 per second.
-        rate = 1.0f / (TimeToComplete_Timer*1.0f);
+        rate = 1.0f / TimeToComplete_Timer;
     }
 
     public void onPlayerHit(float health, float MaxHealth)
@@ -163,7 +163,7 @@ public class HudScript : MonoBehaviour {
     float i_timerBar;
 	IEnumerator TimerProgress()
 	{
-		rate = 1.0f / (timeToComplete*1.0f);
+		rate = 1.0f / timeToComplete;
 
 		i_timerBar = 1.0f;
 		while (i_timerBar > 0)
